@@ -5,8 +5,8 @@ namespace FENLEVIA.UserClient
     public class AttributeControlMap: ApplicationSettingsBase
     {
         [UserScopedSetting()]
-        public string UserName { get; set; }
+        public string UserName { get { return (string)this["UserName"]; } set { this["UserName"] = value; } }
         [UserScopedSetting()]
-        public string Password { get; set; }
+        public string Password { get { return (string)this["Password"]; } set { this["Password"] = value; } }
     }
 }
