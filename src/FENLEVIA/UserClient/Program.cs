@@ -1,15 +1,13 @@
 using System;
 using System.Windows.Forms;
 
-namespace FENLEVIA.UserClient
+namespace FENLEVIA.UserClient;
+
+static class Program
 {
-    static class Program
+    [STAThread]
+    static void Main()
     {
-        [STAThread]
-        static void Main()
-        {
-            Application.EnableVisualStyles();
-            Application.Run(new MainForm());
-        }
+        Application.Run(new MainForm());
     }
 }

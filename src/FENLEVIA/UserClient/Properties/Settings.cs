@@ -1,19 +1,11 @@
 using System.Configuration;
 
-namespace FENLEVIA.UserClient.Properties
-{
-    internal sealed class Settings : ApplicationSettingsBase
-    {
-        public static Settings Default { get; } = (Settings)Synchronized(new Settings());
+namespace FENLEVIA.UserClient.Properties;
 
-        /// <summary>
-        /// 平台服务器地址（host:port）
-        /// </summary>
-        [ApplicationScopedSetting()]
-        [DefaultSettingValue("127.0.0.1:8080")]
-        public string Url
-        {
-            get { return (string)this["Url"]; }
-        }
-    }
+internal sealed class Settings : ApplicationSettingsBase
+{
+    public static Settings Default { get; } = new Settings();
+
+    [ApplicationScopedSetting(), DefaultSettingValue("127.0.0.1:8080")]
+    public string Url { get { return (string)this["Url"]; } }
 }
