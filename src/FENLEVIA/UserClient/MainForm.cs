@@ -61,8 +61,9 @@ public class MainForm : Form
 
     bool Empty(params TextBox[] boxes)
     {
-        if (boxes.Any(b => b.Text == "")) Status("请填写完整");
-        return boxes.Any(b => b.Text == "");
+        bool empty = boxes.Any(b => b.Text == "");
+        if (empty) Status("请填写完整");
+        return empty;
     }
 
     static string Esc(string value) => Uri.EscapeDataString(value ?? "");
