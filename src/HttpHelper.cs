@@ -75,8 +75,8 @@ class HttpHelper
         try
         {
             HttpWebRequest webRequest = GetHttpWebRequest(url);
-            WebResponse webResponse = webRequest.GetResponse();
-            StreamReader sr = new StreamReader(webResponse.GetResponseStream(), System.Text.Encoding.GetEncoding("gb2312"));
+            using WebResponse webResponse = webRequest.GetResponse();
+            using StreamReader sr = new StreamReader(webResponse.GetResponseStream(), System.Text.Encoding.GetEncoding("gb2312"));
             string content = sr.ReadToEnd();
             return content;
         }

@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for the SMS-code platform's server, data in memory, on 127.0.0.1:PORT (default 8080)."""
 import json, sys, uuid
-from http.server import BaseHTTPRequestHandler, HTTPServer
+from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qsl, urlsplit
 
 pwds = {"test": "123456"}
@@ -68,7 +68,6 @@ def addIgnoreList(q, u):
 
 def register(q, u):
     name, pwd = q.get("name"), q.get("pwd")
-    if not name or not pwd: return "用户名和密码不能为空"
     if name in users: return "用户名已存在"
     pwds[name] = pwd
     users[name] = dict(Uid=str(1000 + len(users)), Balance=0, InCome="0", UsedMax=2, Token="")
@@ -88,8 +87,11 @@ ROUTES.update({"/DevApi/GetIncome": lambda q, u: u, "/DevApi/GetCategoryList": l
 
 
 class Handler(BaseHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"  # keep-alive
+
     def answer(self, text):
         self.send_response(200)
+        self.send_header("Content-Length", len(text.encode()))
         self.end_headers()
         self.wfile.write(text.encode())
 
@@ -104,4 +106,4 @@ class Handler(BaseHTTPRequestHandler):
         self.answer(r if f in (register, sms) else json.dumps(r, ensure_ascii=False))
 
 
-HTTPServer(("127.0.0.1", int(sys.argv[1]) if len(sys.argv) > 1 else 8080), Handler).serve_forever()
+ThreadingHTTPServer(("127.0.0.1", int(sys.argv[1]) if len(sys.argv) > 1 else 8080), Handler).serve_forever()
