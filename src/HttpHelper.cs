@@ -1,4 +1,3 @@
-using System;
 using System.Text;
 using System.Net;
 using System.IO;
@@ -49,7 +48,7 @@ class HttpHelper
                 resultString = resultString.Substring(1, resultString.Length - 2);
             return resultString;
         }
-        catch (Exception ex)
+        catch
         {
             return string.Empty;
         }
@@ -76,9 +75,8 @@ class HttpHelper
         {
             HttpWebRequest webRequest = GetHttpWebRequest(url);
             using WebResponse webResponse = webRequest.GetResponse();
-            using StreamReader sr = new StreamReader(webResponse.GetResponseStream(), System.Text.Encoding.GetEncoding("gb2312"));
-            string content = sr.ReadToEnd();
-            return content;
+            using StreamReader sr = new StreamReader(webResponse.GetResponseStream(), Encoding.GetEncoding("gb2312"));
+            return sr.ReadToEnd();
         }
         catch
         {
